@@ -395,7 +395,7 @@ namespace Foundry.Shared
           return true;
         }
 
-        var dtfi = new DateTimeFormatInfo { ShortDatePattern = format };
+        var dtfi = new DateTimeFormatInfo { ShortDatePattern = format ?? string.Empty };
 
         // An empty or null format falls back to "MM/dd/yyyy".
         if (string.IsNullOrEmpty(dtfi.ShortDatePattern))
