@@ -16,6 +16,12 @@ namespace Foundry.Tests
         [Fact]
         public void RsaKeyPairEncryptsAndSigns()
         {
+            using (var key = RSA.Create())
+            {
+                key.FromXmlStringTemp(Keys.PublicXmlKey);
+                Assert.Equal(2048, key.KeySize);
+            }
+
             using (var rsa = new AsymmetricCryptRsa(Keys.PublicXmlKey, Keys.PrivateXmlKey))
             {
                 var encrypted = rsa.Encrypt("secret");

@@ -24,12 +24,12 @@ namespace Foundry.Core.Shared.Security
             if (string.IsNullOrEmpty(source) || source == "null")
                 return null;
 
-            // The prefix check ignores case; the 7 skipped characters are the length of "base64:".
-            if (source.StartsWith("base64:", StringComparison.OrdinalIgnoreCase))
-                source = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(source.Substring(7)));
-
             try
             {
+                // The prefix check ignores case; the 7 skipped characters are the length of "base64:".
+                if (source.StartsWith("base64:", StringComparison.OrdinalIgnoreCase))
+                    source = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(source.Substring(7)));
+
                 // Data-contract XML is tried first, then JSON; any failure in both ends in the
                 // same AuthenticationException, so the original cause is not kept.
                 if (CoreUtils.DeserializeDataContractObject(typeof(AuthenticationTicket), source) is AuthenticationTicket ret)

@@ -35,7 +35,7 @@ namespace Foundry.Shared.Crypt
         /// <value>
         /// The key bit size.
         /// </value>
-        public int KeyBitSize { get; set; } = 1024;
+        public int KeyBitSize { get; set; } = 2048;
 
         /// <summary>
         /// Gets or sets the hash algorithm.
