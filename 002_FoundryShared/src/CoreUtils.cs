@@ -779,10 +779,10 @@ namespace Foundry.Shared
 
       using (var sr = new StringReader(value))
       {
-        using (var writer = XmlReader.Create(sr))
+        using (var reader = XmlReader.Create(sr))
         {
           var dataContractSerializer = new System.Runtime.Serialization.DataContractSerializer(type);
-          return dataContractSerializer.ReadObject(writer);
+          return dataContractSerializer.ReadObject(reader);
         }
       }
     }
@@ -801,10 +801,10 @@ namespace Foundry.Shared
 
       using (var sr = new StringReader(value))
       {
-        using (var writer = XmlReader.Create(sr))
+        using (var reader = XmlReader.Create(sr))
         {
           var dataContractSerializer = new System.Runtime.Serialization.DataContractSerializer(typeof(T));
-          return (T)dataContractSerializer.ReadObject(writer);
+          return (T)dataContractSerializer.ReadObject(reader);
         }
       }
     }
