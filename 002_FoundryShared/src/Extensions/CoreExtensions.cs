@@ -206,7 +206,7 @@ namespace Foundry.Shared.Extensions
             if (source == DateTime.MaxValue)
                 return DateTimeOffset.MaxValue;
 
-            return source == DateTime.MinValue ? DateTimeOffset.MinValue : (DateTimeOffset)source.Value;
+            return source == DateTime.MinValue ? DateTimeOffset.MinValue : source.Value;
         }
 
         /// <summary>
