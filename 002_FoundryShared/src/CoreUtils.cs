@@ -888,14 +888,14 @@ namespace Foundry.Shared
       if (!Directory.Exists(initPath))
         return new List<string>();
 
-      var dirs = new DirectoryInfo(initPath);
+      var dir = new DirectoryInfo(initPath);
       // GetFileSystemInfos also returns matching directories, which OfType<FileInfo> then drops.
-      var fileInfos = dirs.GetFileSystemInfos(searchPattern);
+      var fileInfos = dir.GetFileSystemInfos(searchPattern);
 
       var foundFiles = fileInfos.OfType<FileInfo>().Select(fsi => fsi.FullName).ToList();
 
       // Search all the sub directories.
-      foreach (var di in dirs.GetDirectories())
+      foreach (var di in dir.GetDirectories())
         foundFiles.AddRange(SearchFiles(di.FullName, searchPattern));
 
       return foundFiles;
